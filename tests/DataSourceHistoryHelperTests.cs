@@ -30,7 +30,7 @@ namespace Tests
         }
 
         [Fact]
-        public void JobInfoIsStoredAndFoundByFileName()
+        public void JobInfoIsStoredAndFoundByFileNameAndGuid()
         {
             var job = DataSourceHistoryHelper.NewJobInfo(Path.Combine("jobs", "label.job"), "guid-1");
 
@@ -38,10 +38,12 @@ namespace Tests
             Assert.Equal("guid-1", job.Guid);
             Assert.Equal(job.Id, DataSourceHistoryHelper.GetJobInfo(Path.Combine("elsewhere", "label.job"), "guid-1").Id);
             Assert.Null(DataSourceHistoryHelper.GetJobInfo("unknown.job", "guid-1"));
+            Assert.Null(DataSourceHistoryHelper.GetJobInfo("label.job", "guid-2"));
+            Assert.NotEqual(job.Id, DataSourceHistoryHelper.NewJobInfo("label.job", "guid-2").Id);
         }
 
         [Fact]
-        public void DataSourceInfoIsStoredAndFoundByFileName()
+        public void DataSourceInfoIsStoredAndFoundByFileNameAndMd5()
         {
             var dataSource = DataSourceHistoryHelper.NewDataSourceInfo(Path.Combine("data", "names.csv"), "md5-1", 12);
 
@@ -50,6 +52,8 @@ namespace Tests
             Assert.Equal(12, dataSource.RecordCount);
             Assert.Equal(dataSource.Id, DataSourceHistoryHelper.GetDataSourceInfo("names.csv", "md5-1").Id);
             Assert.Null(DataSourceHistoryHelper.GetDataSourceInfo("unknown.csv", "md5-1"));
+            Assert.Null(DataSourceHistoryHelper.GetDataSourceInfo("names.csv", "md5-2"));
+            Assert.Equal(5, DataSourceHistoryHelper.NewDataSourceInfo("names.csv", "md5-2", 5).RecordCount);
         }
 
         [Fact]

@@ -30,7 +30,7 @@ namespace Ixnevel.Pcs.DataSourceHistory
             var fileName = Path.GetFileName(path);
             using (var conn = new SQLiteConnection(LoadConnectionString()))
             {
-                var res = conn.Query<JobInfoModel>("select * from JobInfo where FileName=@FileName", new { FileName = fileName });
+                var res = conn.Query<JobInfoModel>("select * from JobInfo where FileName=@FileName and Guid=@Guid", new { FileName = fileName, Guid = guid });
                 if (res.Count() > 0)
                     return res.First();
                 return null;
@@ -54,7 +54,7 @@ namespace Ixnevel.Pcs.DataSourceHistory
             var fileName = Path.GetFileName(path);
             using (var conn = new SQLiteConnection(LoadConnectionString()))
             {
-                var res = conn.Query<DataSourceInfoModel>("select * from DataSourceInfo where FileName=@FileName", new { FileName = fileName });
+                var res = conn.Query<DataSourceInfoModel>("select * from DataSourceInfo where FileName=@FileName and Md5=@Md5", new { FileName = fileName, Md5 = md5 });
                 if (res.Count() > 0)
                     return res.First();
                 return null;

@@ -30,8 +30,9 @@ namespace DataSourceHistoryExample
             string md5 = Convert.ToHexString(MD5.HashData(File.ReadAllBytes(dataSourcePath)));
             int recordCount = File.ReadLines(dataSourcePath).Count();
 
-            var job = DataSourceHistoryHelper.GetJobInfo(jobPath, null)
-                ?? DataSourceHistoryHelper.NewJobInfo(jobPath, Guid.NewGuid().ToString());
+            string jobGuid = new Guid(MD5.HashData(File.ReadAllBytes(jobPath))).ToString();
+            var job = DataSourceHistoryHelper.GetJobInfo(jobPath, jobGuid)
+                ?? DataSourceHistoryHelper.NewJobInfo(jobPath, jobGuid);
             var dataSource = DataSourceHistoryHelper.GetDataSourceInfo(dataSourcePath, md5)
                 ?? DataSourceHistoryHelper.NewDataSourceInfo(dataSourcePath, md5, recordCount);
             DataSourceHistoryHelper.NewBindingHistory(job, dataSource);
